@@ -146,7 +146,7 @@ namespace ToolsBag.Tool
             bool result = false;
 
             string arguments =
-                    string.Format(" a \"{0}\" \"{1}\"  -r", strOutFilePath, strInDirectoryPath);
+                    string.Format(" a {2} \"{0}\" \"{1}\"  -r", strOutFilePath, strInDirectoryPath, format);
 
             if (RunProcess(arguments))
             {
