@@ -17,12 +17,13 @@ namespace ToolsBag.SysLog
         /// </summary>
         public static void Write(String message, LogMessageType type)
         {
+            DateTime now = DateTime.Now;
             string dirPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
             Directory.CreateDirectory(dirPath);
 
-            string filePath = Path.Combine(dirPath, DateTime.Now.ToString("yyyyMMdd") + ".log");
+            string filePath = Path.Combine(dirPath, now.ToString("yyyyMMdd") + ".log");
             File.AppendAllText(filePath,
-                string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}{3}", DateTime.Now, type, message, Environment.NewLine));
+                string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}{3}", now, type, message, Environment.NewLine));
         }
 
         public static void WriteInfo(String message)
