@@ -41,23 +41,26 @@ namespace ToolsBag.Tool
 
 
         /// <summary>
-        /// Unpacks "time" nested layers. Every layer but the last goes into a temp folder named
-        /// after the archive, and the last goes into tagDirPath. A time of zero or less skips the
+        /// Unpacks "time" nested layers. Every layer but the last goes into a new temp folder under
+        /// the system temp path, and the last goes into tagDirPath. A time of zero or less skips the
         /// loop and returns false. Example with time=2, "C:\in\a.tar.gz" and "C:\out": layer 1 goes
-        /// to C:\out\a.tar, then C:\out\a.tar\a.tar goes to C:\out.
+        /// to %TEMP%\{guid}, then %TEMP%\{guid}\a.tar goes to C:\out.
         /// </summary>
         public bool DeCompress(String filePath, String tagDirPath, Int32 time)
         {
             bool result = false;
 
-            string tmpFilePath = Path.Combine(tagDirPath, Path.GetFileNameWithoutExtension(filePath));
-            // Any existing folder of that name under tagDirPath is removed, so leftovers cannot be
-            // read as the next layer.
+            // Kept out of tagDirPath, so that its cleanup cannot delete extracted output and the
+            // check after the last layer does not count it.
+            string tmpFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            // Any existing folder at that path is removed, so leftovers cannot be read as the next
+            // layer.
             if (Directory.Exists(tmpFilePath))
             {
                 Directory.Delete(tmpFilePath, true);
             }
             Directory.CreateDirectory(tmpFilePath);
+            Directory.CreateDirectory(tagDirPath);
 
             for (int i = 0; i < time; i++)
             {
@@ -194,7 +197,10 @@ namespace ToolsBag.Tool
             procStartInfo.CreateNoWindow = true;
             try
             {
-                Process.Start(procStartInfo).WaitForExit();
+                using (Process proc = Process.Start(procStartInfo))
+                {
+                    proc.WaitForExit();
+                }
                 Result = true;
             }
             catch
@@ -216,6 +222,7 @@ namespace ToolsBag.Tool
                     foreach (Process proc in procs)
                     {
                         proc.Kill();
+                        proc.Dispose();
                     }
                 }
             }

@@ -57,22 +57,33 @@ namespace ToolsBag.Tests
             Assert.True(ZIP_7zClass.GetInstance().DeCompress(tar + ".gz", outDir, 2));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(outDir, "data", "a.txt")));
             Assert.Equal("beta", File.ReadAllText(Path.Combine(outDir, "data", "sub", "b.txt")));
-            Assert.False(Directory.Exists(Path.Combine(outDir, "a.tar")));
+            Assert.Equal(new[] { "data" }, Directory.GetFileSystemEntries(outDir).Select(Path.GetFileName));
 
             string zip = Path.Combine(root, "b.zip");
             ZipFile.CreateFromDirectory(Path.Combine(root, "data"), zip);
             Assert.True(ZIP_7zClass.GetInstance().DeCompress(zip, Path.Combine(root, "zipOut"), 1));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(root, "zipOut", "a.txt")));
+
+            // A top-level folder named like the archive stays in the output.
+            string dataZip = Path.Combine(root, "data.zip");
+            ZipFile.CreateFromDirectory(Path.Combine(root, "data"), dataZip, CompressionLevel.Fastest, true);
+            Assert.True(ZIP_7zClass.GetInstance().DeCompress(dataZip, Path.Combine(root, "dataOut"), 1));
+            Assert.Equal("beta", File.ReadAllText(Path.Combine(root, "dataOut", "data", "sub", "b.txt")));
         }
 
         [Fact]
-        public void DeCompress_FailsOnZeroTimeOrMissingArchive()
+        public void DeCompress_FailsOnZeroTimeMissingArchiveOrNoOutput()
         {
             string zip = Path.Combine(root, "b.zip");
             ZipFile.CreateFromDirectory(Path.Combine(root, "data"), zip);
 
             Assert.False(ZIP_7zClass.GetInstance().DeCompress(zip, Path.Combine(root, "out"), 0));
             Assert.False(ZIP_7zClass.GetInstance().DeCompress(Path.Combine(root, "none.zip"), Path.Combine(root, "out"), 1));
+
+            // 7z extracts nothing from a file that is not an archive.
+            string bad = Path.Combine(root, "bad.zip");
+            File.WriteAllText(bad, "not an archive");
+            Assert.False(ZIP_7zClass.GetInstance().DeCompress(bad, Path.Combine(root, "badOut"), 1));
         }
     }
 }
